@@ -1,6 +1,5 @@
 using Newtonsoft.Json;
 using Evvanix.Mobile.Helpers;
-using Evvanix.Mobile.Models;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
@@ -9,11 +8,6 @@ namespace Evvanix.Mobile.Pages
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class FavoritePage : ContentPage
     {
-        public FavoritePage()
-        {
-            this.InitializeComponent();
-        }
-
         /// <summary>
         /// Builds one favourites row. Its BindingContext is expected to be the list item, with the
         /// display fields under "model" and the duration directly on the item.

@@ -1,5 +1,4 @@
 using Evvanix.Mobile.Helpers;
-using Evvanix.Mobile.Models;
 using Evvanix.Mobile.Resx;
 using Evvanix.Mobile.ViewModel;
 using System;
@@ -27,7 +26,7 @@ namespace Evvanix.Mobile.Pages
             // Copies the shared favourites into a fresh observable collection before the list is
             // shown; the CollectionView takes this as its ItemsSource, so it must be assigned
             // first.
-            Constants.Favorites = new System.Collections.ObjectModel.ObservableCollection<VideoViewModel>(Constants.GlobalFavorite);
+            Constants.Favorites = new System.Collections.ObjectModel.ObservableCollection<VideoViewModel>(Constants.Favorites);
         }
 
         private void InitializeComponent()
@@ -102,7 +101,7 @@ namespace Evvanix.Mobile.Pages
                     HorizontalItemSpacing = 0,
                     VerticalItemSpacing = 20
                 },
-                ItemTemplate = new DataTemplate(LoadFavoriteItem)
+                ItemTemplate = new DataTemplate(CreateFavoriteItemView)
             };
 
             var mainContent = new StackLayout

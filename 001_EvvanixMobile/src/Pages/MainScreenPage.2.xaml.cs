@@ -4,14 +4,8 @@ using Xamarin.Forms.Xaml;
 
 namespace Evvanix.Mobile.Pages
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class MainScreenPage : ContentPage
     {
-        public MainScreenPage ()
-        {
-            InitializeComponent();
-        }
-
         private DataTemplate CreateReaderTemplate()
         {
             return new DataTemplate(() =>

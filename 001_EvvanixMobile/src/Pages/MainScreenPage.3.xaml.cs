@@ -1,6 +1,7 @@
 using System.Linq;
 using Xamarin.Forms;
 using Xamarin.Forms.Shapes;
+using Rectangle = Xamarin.Forms.Rectangle;
 
 namespace Evvanix.Mobile.Pages
 {
@@ -99,8 +100,8 @@ namespace Evvanix.Mobile.Pages
                 // Pinned to the top-right corner, 20% wide and 10% high.
                 cardDurationFrame.SetValue(AbsoluteLayout.LayoutBoundsProperty, new Rectangle(1, 0, .2, .1));
                 cardDurationFrame.SetValue(AbsoluteLayout.LayoutFlagsProperty, AbsoluteLayoutFlags.All);
-                cardDurationFrame.SetValue(Layout.IsClippedToBoundsProperty, true);
-                cardDurationFrame.SetValue(Layout.PaddingProperty, new Thickness(0));
+                cardDurationFrame.SetValue(Xamarin.Forms.Layout.IsClippedToBoundsProperty, true);
+                cardDurationFrame.SetValue(Xamarin.Forms.Layout.PaddingProperty, new Thickness(0));
                 cardDurationFrame.SetValue(View.MarginProperty, new Thickness(0));
                 EllipseGeometry cardDurationFrameClippingEllipseGeometry = new EllipseGeometry();
                 

@@ -3,13 +3,14 @@ using System.Linq;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Shapes;
+using Rectangle = Xamarin.Forms.Rectangle;
 using Xamarin.Forms.Xaml;
 using Evvanix.Mobile.Helpers;
 using Evvanix.Mobile.Resx;
+using Evvanix.Mobile.ViewModel;
 
 namespace Evvanix.Mobile.Pages
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class QuranPage : ContentPage
     {
         /// <summary>
@@ -17,11 +18,18 @@ namespace Evvanix.Mobile.Pages
         /// BindingContext, so that context must expose SelectSourahCommand and
         /// ReaderSelectedCommand.
         /// </summary>
-        public QuranPage()
+        public QuranPage() : this(null)
+        {
+        }
+
+        /// <summary>
+        /// Opens the page with the given reader already chosen; null leaves the choice open.
+        /// </summary>
+        public QuranPage(ReaderViewModel reader)
         {
             InitializeComponent();
                    
-            QuranSourah.DataTemplate = new DataTemplate(() =>
+            QuranSourah.ItemTemplate = new DataTemplate(() =>
             {
                 StackLayout stk = new StackLayout { Orientation = StackOrientation.Horizontal, HorizontalOptions = LayoutOptions.FillAndExpand };
                 Label name = new Label
@@ -61,7 +69,7 @@ namespace Evvanix.Mobile.Pages
 
             // Ring and photo share one AbsoluteLayout cell so the orange ring sits behind the
             // round photo.
-            QuranReader.DataTemplate = new DataTemplate(() =>
+            QuranReader.ItemTemplate = new DataTemplate(() =>
             {
                 StackLayout stk = new StackLayout { Orientation = StackOrientation.Vertical };
                 AbsoluteLayout abs = new AbsoluteLayout { HorizontalOptions = LayoutOptions.FillAndExpand, VerticalOptions = LayoutOptions.FillAndExpand };
@@ -115,7 +123,8 @@ namespace Evvanix.Mobile.Pages
 
                 return stk;
             });
-            
+
+            BindingContext = new QuranPageViewModel(Navigation, reader);
         }
     }
 }

@@ -4,14 +4,8 @@ using Xamarin.Forms.Xaml;
 namespace Evvanix.Mobile.Pages
 {
     [XamlCompilation(XamlCompilationOptions.Compile)]
-    [XamlFilePath("Pages\\QuranPage.xaml")]
     public partial class QuranPage : ContentPage
     {
-        public QuranPage()
-        {
-            InitializeComponent();
-        }
-
         /// <summary>
         /// Each row is a 60-high grid with two equal rows and columns in a 0.70 : 1 : 1 ratio, so
         /// the photo takes about 26% of the width and the two text columns about 37% each.

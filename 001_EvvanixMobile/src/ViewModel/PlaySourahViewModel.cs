@@ -2,7 +2,6 @@ using Evvanix.Mobile.Helpers;
 using Evvanix.Mobile.Model;
 using Evvanix.Mobile.Pages;
 using Evvanix.Mobile.Services;
-using Evvanix.Mobile.Services.DB;
 using System;
 using System.Collections.Generic;
 using System.Linq;

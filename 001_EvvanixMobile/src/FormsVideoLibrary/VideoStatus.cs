@@ -1,0 +1,9 @@
+namespace Evvanix.Mobile.FormsVideoLibrary
+{
+    public enum VideoStatus
+    {
+        NotReady,
+        Playing,
+        Paused
+    }
+}
