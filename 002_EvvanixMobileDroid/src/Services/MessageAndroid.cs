@@ -2,6 +2,8 @@ using Android.App;
 using Android.Widget;
 using Evvanix.Mobile.Services;
 
+[assembly: Xamarin.Forms.Dependency(typeof(Evvanix.Mobile.Droid.Services.MessageAndroid))]
+
 namespace Evvanix.Mobile.Droid.Services
 {
     public class MessageAndroid : IMessage

@@ -1,0 +1,28 @@
+using System;
+using System.IO;
+
+namespace Evvanix.Mobile.Tests
+{
+    /// <summary>
+    /// What an action writes to the console, where the Android stand-in's Toast and Log and the App
+    /// Center stand-in write.
+    /// </summary>
+    static class ConsoleOutput
+    {
+        public static string Of(Action action)
+        {
+            var previous = Console.Out;
+            var output = new StringWriter();
+            Console.SetOut(TextWriter.Synchronized(output));
+            try
+            {
+                action();
+            }
+            finally
+            {
+                Console.SetOut(previous);
+            }
+            return output.ToString();
+        }
+    }
+}
