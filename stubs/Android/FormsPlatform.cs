@@ -215,7 +215,7 @@ namespace Xamarin.Forms.Platform.Android
 
         public Task<Stream> GetStreamAsync(Uri uri, CancellationToken cancellationToken) => new HttpClient().GetStreamAsync(uri);
 
-        public IIsolatedStorageFile GetUserStoreForApplication() => throw new NotSupportedException("No isolated storage here.");
+        public IIsolatedStorageFile GetUserStoreForApplication() => new IsolatedStorage();
 
         public void OpenUriAction(Uri uri) => Console.WriteLine("Open: " + uri);
 
@@ -234,6 +234,32 @@ namespace Xamarin.Forms.Platform.Android
         public void QuitApplication() => Environment.Exit(0);
 
         public SizeRequest GetNativeSize(VisualElement view, double widthConstraint, double heightConstraint) => new SizeRequest();
+    }
+
+    /// <summary>
+    /// The application's isolated storage, where Forms caches downloaded images.
+    /// </summary>
+    class IsolatedStorage : IIsolatedStorageFile
+    {
+        readonly System.IO.IsolatedStorage.IsolatedStorageFile store = System.IO.IsolatedStorage.IsolatedStorageFile.GetUserStoreForApplication();
+
+        public Task CreateDirectoryAsync(string path)
+        {
+            store.CreateDirectory(path);
+            return Task.CompletedTask;
+        }
+
+        public Task<bool> GetDirectoryExistsAsync(string path) => Task.FromResult(store.DirectoryExists(path));
+
+        public Task<bool> GetFileExistsAsync(string path) => Task.FromResult(store.FileExists(path));
+
+        public Task<DateTimeOffset> GetLastWriteTimeAsync(string path) => Task.FromResult(store.GetLastWriteTime(path));
+
+        public Task<Stream> OpenFileAsync(string path, FileMode mode, FileAccess access) =>
+            Task.FromResult<Stream>(store.OpenFile(path, mode, access));
+
+        public Task<Stream> OpenFileAsync(string path, FileMode mode, FileAccess access, FileShare share) =>
+            Task.FromResult<Stream>(store.OpenFile(path, mode, access, share));
     }
 
     class TimerTicker : Ticker

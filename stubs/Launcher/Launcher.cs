@@ -1,5 +1,5 @@
-// The launcher: does Android's part for the app on this machine. It starts the activity marked
-// MainLauncher the way Android does, waits until the app shows its first page, prints what that page
+// The launcher: does Android's part for the app on this machine. With the recitation service
+// stand-in running where the app's setting points, it starts the activity marked MainLauncher the way Android does, waits until the app shows its first page, prints what that page
 // shows (its texts, and its lists' items through their item templates), and exits.
 using System;
 using System.Collections.Generic;
@@ -7,6 +7,7 @@ using System.Linq;
 using System.Reflection;
 using System.Threading.Tasks;
 using Android.App;
+using Evvanix.Mobile.Helpers;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 
@@ -18,8 +19,9 @@ namespace Launcher
 
         public static void Main()
         {
-            foreach (var line in Describe(Start()))
-                Console.WriteLine(line);
+            using (new RecitationService.RecitationService(new Uri(Constants.APIURL).Port))
+                foreach (var line in Describe(Start()))
+                    Console.WriteLine(line);
         }
 
         /// <summary>

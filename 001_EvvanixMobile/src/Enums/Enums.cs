@@ -32,8 +32,7 @@ namespace Evvanix.Mobile.Enums
 
         public static string GetDescription(this Enum value)
         {
-            var field = value.GetType().GetField(value.ToString());
-            return field?.GetCustomAttribute<DescriptionAttribute>()?.Description ?? value.ToString();
+            return value.GetType().GetField(value.ToString()).GetCustomAttribute<DescriptionAttribute>().Description;
         }
     }
 }

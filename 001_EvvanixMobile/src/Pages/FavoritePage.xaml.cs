@@ -27,6 +27,7 @@ namespace Evvanix.Mobile.Pages
             // shown; the CollectionView takes this as its ItemsSource, so it must be assigned
             // first.
             Constants.Favorites = new System.Collections.ObjectModel.ObservableCollection<VideoViewModel>(Constants.Favorites);
+            BindingContext = new FavoritePageViewModel(Navigation);
         }
 
         private void InitializeComponent()

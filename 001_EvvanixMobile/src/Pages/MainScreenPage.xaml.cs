@@ -14,6 +14,8 @@ namespace Evvanix.Mobile.Pages
         public MainScreenPage()
         {
             InitializeComponent();
+            lstRecentViewed.ItemTemplate = LoadDataTemplate();
+            lstReaders.ItemTemplate = CreateReaderTemplate();
             FlowDirection = LocalizationService.Current.AppFlowDirection;
 
             viewModel = new MainScreenViewModel();

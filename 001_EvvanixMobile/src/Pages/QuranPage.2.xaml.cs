@@ -28,6 +28,7 @@ namespace Evvanix.Mobile.Pages
         public QuranPage(ReaderViewModel reader)
         {
             InitializeComponent();
+            lstVideos.ItemTemplate = CreateVideoItemTemplate();
                    
             QuranSourah.ItemTemplate = new DataTemplate(() =>
             {

@@ -114,6 +114,11 @@ namespace Evvanix.Mobile.ViewModel
                 Xamarin.Forms.Application.Current.MainPage = new Xamarin.Forms.NavigationPage(new FavoritePage());
             });
 
+            GoQuranPageCommand = new Command(() =>
+            {
+                Xamarin.Forms.Application.Current.MainPage = new Xamarin.Forms.NavigationPage(new QuranPage());
+            });
+
 
         }
 
@@ -137,5 +142,6 @@ namespace Evvanix.Mobile.ViewModel
         public Command ShowServersPannelCommand { get; }
         public ICommand MainPageCommand { get; set; }
         public ICommand FavoritePageCommand { get; set; }
+        public ICommand GoQuranPageCommand { get; set; }
     }
 }

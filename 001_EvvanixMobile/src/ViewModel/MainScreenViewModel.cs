@@ -107,9 +107,10 @@ namespace Evvanix.Mobile.ViewModel
                 }
             });
 
+            // The Quran page lists all readers.
             ShowAllReaderCommand = new Command(() =>
             {
-
+                Xamarin.Forms.Application.Current.MainPage = new Xamarin.Forms.NavigationPage(new QuranPage());
             });
 
             GoQuranPageCommand = new Command(() =>

@@ -98,6 +98,11 @@ namespace Evvanix.Mobile.ViewModel
             {
                 Xamarin.Forms.Application.Current.MainPage = new Xamarin.Forms.NavigationPage(new FavoritePage());
             });
+
+            GoQuranPageCommand = new Command(() =>
+            {
+                Xamarin.Forms.Application.Current.MainPage = new Xamarin.Forms.NavigationPage(new QuranPage());
+            });
         }
 
         public ICommand MainPageCommand { get; set; }
