@@ -20,13 +20,13 @@ namespace Evvanix.Mobile.Tests
     /// </summary>
     public class JobTests
     {
-        static List<long> Saved(string key) =>
+        internal static List<long> Saved(string key) =>
             JsonConvert.DeserializeObject<List<VideoModel>>(Preferences.Get(key, "[]")).Select(v => v.Id).ToList();
 
         /// <summary>
         /// Taps a video of the main screen's top videos and waits for its details.
         /// </summary>
-        static PlaySourahPage PlayFromMainScreen(long videoId)
+        internal static PlaySourahPage PlayFromMainScreen(long videoId)
         {
             var main = Phone.Shows<MainScreenPage>();
             var topVideos = ((MainScreenViewModel)main.BindingContext).TopVideos;
@@ -36,7 +36,7 @@ namespace Evvanix.Mobile.Tests
             return play;
         }
 
-        static Image Icon(Page page, string file) =>
+        internal static Image Icon(Page page, string file) =>
             Phone.Elements(page).OfType<Image>().First(i => (i.Source as FileImageSource)?.File == file);
 
         [Fact]

@@ -74,11 +74,11 @@ namespace Evvanix.Mobile.ViewModel
 
             VideoFavotitesCommand = new Command<VideoViewModel>((vvm) =>
             {
-                // Removes by reference, so a view model that is not the stored instance is left in
-                // Favorites while its flag still flips.
+                // Removes by Id: the stored view model may be another instance of the same video,
+                // added on an earlier visit or loaded from preferences.
                 if (vvm.IsFavorite)
                 {
-                    Constants.Favorites.Remove(vvm);
+                    Constants.Favorites.Remove(Constants.Favorites.Where(v => v.model.Id == vvm.model.Id).FirstOrDefault());
 
                 }
                 else
