@@ -31,8 +31,16 @@ namespace Evvanix.Mobile.Tests
             var main = Phone.Shows<MainScreenPage>();
             var topVideos = ((MainScreenViewModel)main.BindingContext).TopVideos;
             Phone.Tap(Phone.Item<VideoViewModel>(Phone.List(main, topVideos), v => v.model.Id == videoId));
-            var play = Phone.Shows<PlaySourahPage>();
-            Phone.WaitUntil(() => play.ViewModel.VideoDetailVM != null);
+            return ShowsDetails(Phone.Shows<PlaySourahPage>());
+        }
+
+        /// <summary>
+        /// Waits until the play page shows the details that arrive from the service: the server
+        /// panel, bound last, has them.
+        /// </summary>
+        internal static PlaySourahPage ShowsDetails(PlaySourahPage play)
+        {
+            Phone.WaitUntil(() => play.FindByName<Frame>("frmServers").BindingContext != null);
             return play;
         }
 
@@ -155,17 +163,40 @@ namespace Evvanix.Mobile.Tests
 
             Phone.Tap(Phone.Label(quran, MainResource.lblSelectReader));
             Phone.Tap(Phone.Item<ReaderViewModel>(Phone.List(quran, viewModel.Readers), r => r.model.Id == 2));
-            Phone.WaitUntil(() => viewModel.videos.Count == 2);
+            Phone.WaitUntil(() => Launcher.Launcher.Describe(quran).Count(l => l.StartsWith("  - ")) == 2);
             Assert.Contains("عبد الباسط عبد الصمد", Launcher.Launcher.Describe(quran));
 
             Phone.Tap(Phone.Label(quran, MainResource.lblSelectSoura));
             Phone.Tap(Phone.Item<SourahViewModel>(Phone.List(quran, viewModel.SourahList), s => s.Model.Id == 18));
-            Phone.WaitUntil(() => viewModel.videos.Count == 1);
-            Assert.Contains("  - سورة الكهف | عبد الباسط عبد الصمد | 7300 | 00:47:30", Launcher.Launcher.Describe(quran));
+            Phone.WaitUntil(() => Launcher.Launcher.Describe(quran).Contains("  - سورة الكهف | عبد الباسط عبد الصمد | 7300 | 00:47:30"));
 
             Phone.Tap(Phone.Item<VideoViewModel>(Phone.List(quran, viewModel.videos), v => v.model.Id == 104));
             Phone.Shows<PlaySourahPage>();
             Assert.Equal(104, Constants.RecentViewed[0].model.Id);
+        }
+
+        [Fact]
+        public void FavouritesPageListsRemovesAndPlaysFavourites()
+        {
+            Phone.Start();
+            foreach (var id in new long[] { 101, 102 })
+            {
+                Phone.Tap(Icon(PlayFromMainScreen(id), "PlayerfavoriteActive"));
+                Phone.Tap(Phone.Label(Phone.Shown, MainResource.lblHome));
+            }
+            Phone.Tap(Phone.Label(Phone.Shown, MainResource.lblFavorite));
+            var favourites = Phone.Shows<FavoritePage>();
+            var list = Phone.List(favourites, Constants.Favorites);
+            Assert.Equal(new[] { "  - سورة الفاتحة | مشاري راشد العفاسي | 15200 | 00:01:35", "  - سورة يس | مشاري راشد العفاسي | 9800 | 00:21:00" },
+                Launcher.Launcher.Describe(list));
+
+            Phone.Tap(Phone.Elements(Phone.Item<VideoViewModel>(list, v => v.model.Id == 101)).OfType<Image>()
+                .First(i => (i.Source as FileImageSource)?.File == "RemoveIcon.png"));
+
+            Assert.Equal(new[] { "  - سورة يس | مشاري راشد العفاسي | 9800 | 00:21:00" }, Launcher.Launcher.Describe(list));
+            Assert.Equal(new long[] { 102 }, Saved(Constants.FavoritesPrefKey));
+            Phone.Tap(Phone.Item<VideoViewModel>(list, v => v.model.Id == 102));
+            Assert.Equal(102, ShowsDetails(Phone.Shows<PlaySourahPage>()).ViewModel.VideoDetailVM.videoVM.model.Id);
         }
 
         [Fact]

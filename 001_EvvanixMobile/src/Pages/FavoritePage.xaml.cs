@@ -21,12 +21,12 @@ namespace Evvanix.Mobile.Pages
 
         public FavoritePage()
         {
-            InitializeComponent();
-
             // Copies the shared favourites into a fresh observable collection before the list is
             // shown; the CollectionView takes this as its ItemsSource, so it must be assigned
             // first.
             Constants.Favorites = new System.Collections.ObjectModel.ObservableCollection<VideoViewModel>(Constants.Favorites);
+            InitializeComponent();
+
             BindingContext = new FavoritePageViewModel(Navigation);
         }
 
