@@ -1,6 +1,8 @@
+using System.Linq;
 using Evvanix.Mobile.Helpers;
 using Evvanix.Mobile.Resx;
 using Evvanix.Mobile.Services;
+using Evvanix.Mobile.ViewModel;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xunit;
@@ -28,6 +30,23 @@ namespace Evvanix.Mobile.Tests
             Assert.Equal("الأكثر مشاهدة", MainResource.lblTopViewed);
             Assert.Equal(1, Preferences.Get(Constants.CurrentLanguageKey, 0));
             Assert.Equal(Language.Arabic, localization.GetCurrentLanguage());
+        }
+
+        [Fact]
+        public void EveryListedLanguageAfterArabicIsLeftToRightAndIsFoundAgainFromItsCulture()
+        {
+            var localization = LocalizationService.Current;
+            var others = new LanguagesViewModel().Languages.Select(l => l.Model.LangEnum).Where(l => l != Language.Arabic);
+
+            var switched = others.ToDictionary(language => language, language =>
+            {
+                localization.SetCurrentLanguage(Language.Arabic);
+                localization.SetCurrentLanguage(language);
+                return (localization.AppFlowDirection, localization.GetCurrentLanguage());
+            });
+
+            Assert.Equal(8, switched.Count);
+            Assert.All(switched, s => Assert.Equal((FlowDirection.LeftToRight, s.Key), s.Value));
         }
     }
 }

@@ -70,8 +70,7 @@ namespace Evvanix.Mobile.Services
                 var culture = new CultureInfo(language.GetDescription());
                 LocalizationService.Current.CultureInfo = culture;
                 MainResource.Culture = culture;
-                // Only Arabic switches to right-to-left. A language not listed here keeps the
-                // previous direction.
+                // Only Arabic is right-to-left; every other language is left-to-right.
                 switch (language)
                 {
                     case Enums.Enums.Language.Arabic:
@@ -85,6 +84,7 @@ namespace Evvanix.Mobile.Services
                     case Enums.Enums.Language.Filipino:
                     case Enums.Enums.Language.German:
                     case Enums.Enums.Language.Sweden:
+                    default:
                         LocalizationService.Current.AppFlowDirection = FlowDirection.LeftToRight;
                         break;
                 }
