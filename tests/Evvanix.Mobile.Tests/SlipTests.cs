@@ -1,7 +1,9 @@
 using System.Linq;
+using System.Threading;
 using Evvanix.Mobile.Helpers;
 using Evvanix.Mobile.Pages;
 using Evvanix.Mobile.Resx;
+using Evvanix.Mobile.ViewModel;
 using Xunit;
 
 namespace Evvanix.Mobile.Tests
@@ -22,6 +24,21 @@ namespace Evvanix.Mobile.Tests
 
             Assert.Empty(Constants.Favorites);
             Assert.Empty(JobTests.Saved(Constants.FavoritesPrefKey));
+        }
+
+        [Fact]
+        public void AReaderOpenedFromTheMainScreenListsEachOfItsVideosOnce()
+        {
+            var main = Phone.Start();
+            var readers = Phone.List(main, ((MainScreenViewModel)main.BindingContext).TopReaders);
+            Phone.Tap(Phone.Item<ReaderViewModel>(readers, r => r.model.Id == 2));
+
+            var quran = Phone.Shows<QuranPage>();
+            Phone.WaitUntil(() => Launcher.Launcher.Describe(quran).Any(l => l.StartsWith("  - ")));
+            // The page asks twice (select, then confirm); let both answers arrive.
+            Thread.Sleep(500);
+            Assert.Equal(new[] { "  - سورة الفاتحة | عبد الباسط عبد الصمد | 12400 | 00:01:50", "  - سورة الكهف | عبد الباسط عبد الصمد | 7300 | 00:47:30" },
+                Launcher.Launcher.Describe(quran).Where(l => l.StartsWith("  - ")));
         }
     }
 }

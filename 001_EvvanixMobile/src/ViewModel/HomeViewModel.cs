@@ -212,9 +212,9 @@ namespace Evvanix.Mobile.ViewModel
                 }
             });
 
-            // Opening the page for a given reader runs the normal selection path. That path posts
-            // to the main thread, so SelectedReader is set after the constructor returns; the
-            // Confirm call therefore sees a null temporary reader and does nothing.
+            // Opening the page for a given reader runs the normal selection path, then confirms it.
+            // On the main thread the selection runs at once, so both set SelectedReader and query
+            // the videos; each query fills only the list it created.
             if (rvmParam != null)
             {
                 ReaderSelectedCommand.Execute(rvmParam);
@@ -229,7 +229,7 @@ namespace Evvanix.Mobile.ViewModel
         {
             // A new collection on each call means results from an older, slower request land in a
             // collection that is no longer bound.
-            videos = new ObservableCollection<VideoViewModel>();
+            var requested = videos = new ObservableCollection<VideoViewModel>();
             IsLoading = true;
             _webApi.GetFilteredVideos((int)LocalizationService.Current.GetCurrentLanguage(), SelectedReader?.model?.Id,
                 SelectedSourah?.Model?.Id).ContinueWith(res =>
@@ -238,7 +238,7 @@ namespace Evvanix.Mobile.ViewModel
                 MainThread.BeginInvokeOnMainThread(() =>
                 {
                     // A null result leaves the list empty and shows the placeholder.
-                    vidList?.OrderBy(o => o.Id).ToList().ForEach(v => videos.Add(new VideoViewModel(v)));
+                    vidList?.OrderBy(o => o.Id).ToList().ForEach(v => requested.Add(new VideoViewModel(v)));
                     OnPropertyChanged(nameof(videos)); OnPropertyChanged(nameof(IsShowQuranList)); OnPropertyChanged(nameof(IsShowQuranListPlaceHolder));
                     // Self-assignment re-runs the setter so that every dependent notification
                     // fires again.
