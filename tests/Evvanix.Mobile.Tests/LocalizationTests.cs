@@ -48,5 +48,17 @@ namespace Evvanix.Mobile.Tests
             Assert.Equal(8, switched.Count);
             Assert.All(switched, s => Assert.Equal((FlowDirection.LeftToRight, s.Key), s.Value));
         }
+
+        [Fact]
+        public void AFailedSwitchIsReportedAndKeepsTheSavedLanguage()
+        {
+            LocalizationService.Current.SetCurrentLanguage(Language.English);
+
+            // A language the app doesn't know, as a damaged preference would give.
+            var output = ConsoleOutput.Of(() => LocalizationService.Current.SetCurrentLanguage((Language)99));
+
+            Assert.Matches("Crashes.TrackError: .* SetCurrentLanguage=LocalizationService", output);
+            Assert.Equal(2, Preferences.Get(Constants.CurrentLanguageKey, 0));
+        }
     }
 }

@@ -95,6 +95,7 @@ namespace Evvanix.Mobile.Services
             {
                 var properties = new Dictionary<string, string>();
                 properties.Add("SetCurrentLanguage", "LocalizationService");
+                Crashes.TrackError(ex, properties);
             }
         }
     }
