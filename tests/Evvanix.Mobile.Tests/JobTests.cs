@@ -100,6 +100,18 @@ namespace Evvanix.Mobile.Tests
         }
 
         [Fact]
+        public void RecentlyViewedKeepsTheTenLatestWithoutRepeats()
+        {
+            Phone.Start();
+            foreach (var id in Enumerable.Range(1, 12).Append(5))
+                new PlaySourahViewModel(new VideoModel { Id = id });
+
+            var expected = new long[] { 5, 12, 11, 10, 9, 8, 7, 6, 4, 3 };
+            Assert.Equal(expected, Constants.RecentViewed.Select(v => v.model.Id));
+            Assert.Equal(expected, Saved(Constants.RecentViewedKeyKey));
+        }
+
+        [Fact]
         public void PlayPageSwitchesServerFavouriteRepeatAndPlayPause()
         {
             Phone.Start();
