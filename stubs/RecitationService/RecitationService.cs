@@ -85,14 +85,16 @@ namespace RecitationService
 
         JsonNode Find(string resource, System.Collections.Specialized.NameValueCollection query)
         {
+            JsonNode List(string collection) => new JsonArray(Records(collection, query).Select(r => r.DeepClone()).ToArray());
+
             switch (resource)
             {
                 case "Livestream":
                     return Records("LiveStreams", query).FirstOrDefault()?.DeepClone();
                 case "Readers":
-                    return new JsonArray(Records("Readers", query).Select(r => r.DeepClone()).ToArray());
+                    return List("Readers");
                 case "Sura":
-                    return new JsonArray(Records("Suras", query).Select(s => s.DeepClone()).ToArray());
+                    return List("Suras");
                 case "Videos" when query["VideoID"] != null:
                     var video = Records("Videos", query).FirstOrDefault();
                     return video == null ? null : new JsonObject
@@ -104,7 +106,7 @@ namespace RecitationService
                         ["VideoUrl3"] = video["VideoUrl3"]?.DeepClone(),
                     };
                 case "Videos":
-                    return new JsonArray(Records("Videos", query).Select(v => v.DeepClone()).ToArray());
+                    return List("Videos");
                 default:
                     return null;
             }
