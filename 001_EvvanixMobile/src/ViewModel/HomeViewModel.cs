@@ -243,7 +243,9 @@ namespace Evvanix.Mobile.ViewModel
                     // Self-assignment re-runs the setter so that every dependent notification
                     // fires again.
                     videos = videos;
-                    IsLoading = false;
+                    // Only the latest query ends the loading state; an older one leaves it on.
+                    if (requested == videos)
+                        IsLoading = false;
                 });
             });
         }
