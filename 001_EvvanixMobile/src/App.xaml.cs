@@ -40,8 +40,8 @@ namespace Evvanix.Mobile
         }
         /// <summary>
         /// Runs in the background so startup does not wait on reading and deserializing; items may
-        /// arrive after the main screen appears. A missing key, null result or empty list leaves
-        /// the collection empty.
+        /// arrive after the main screen appears, and are added on the main thread. A missing key,
+        /// null result or empty list leaves the collection empty.
         /// </summary>
         void LoadRecentViewed()
         {
@@ -53,7 +53,7 @@ namespace Evvanix.Mobile
                     var lstRecentViewed = SerializerHelper.Deserialize<System.Collections.Generic.List<VideoModel>>(recentJson).Result;
                     if (lstRecentViewed != null && lstRecentViewed.Count > 0)
                     {
-                        lstRecentViewed.ForEach(vF => Constants.RecentViewed.Add(new VideoViewModel(vF)));
+                        MainThread.BeginInvokeOnMainThread(() => lstRecentViewed.ForEach(vF => Constants.RecentViewed.Add(new VideoViewModel(vF))));
                     }
                 }
             });
@@ -71,7 +71,7 @@ namespace Evvanix.Mobile
                 {
                     var lstFavorites = SerializerHelper.Deserialize<System.Collections.Generic.List<VideoModel>>(favJson).Result;                    
                     if (lstFavorites != null && lstFavorites.Count > 0){
-                        lstFavorites.ForEach(vF => Constants.Favorites.Add(new VideoViewModel(vF)));
+                        MainThread.BeginInvokeOnMainThread(() => lstFavorites.ForEach(vF => Constants.Favorites.Add(new VideoViewModel(vF))));
                     }
                 }
             });

@@ -119,17 +119,18 @@ namespace Evvanix.Mobile.ViewModel
             SourahList = new ObservableCollection<SourahViewModel>();
             videos = new ObservableCollection<VideoViewModel>();
             _webApi = new WebAPIService();
-            // The continuation runs off the UI thread and adds straight into the bound collection.
-            // If the task faults, Result throws inside the continuation and nothing is added.
+            // The continuation runs off the UI thread, so it adds to the bound collection on the
+            // main thread. If the task faults, Result throws inside the continuation and nothing
+            // is added.
             _webApi.GetAllReaders((int)LocalizationService.Current.GetCurrentLanguage()).ContinueWith((ReadersResult) =>
             {
                 var lst = ReadersResult.Result;
                 if (lst != null && lst.Count > 0)
                 {
-                    lst.ForEach(r =>
+                    MainThread.BeginInvokeOnMainThread(() => lst.ForEach(r =>
                     {
                         Readers.Add(new ReaderViewModel(r));
-                    });
+                    }));
                 }
             });
             _webApi.GetSourahList((int)LocalizationService.Current.GetCurrentLanguage()).ContinueWith((lst) =>
@@ -139,7 +140,7 @@ namespace Evvanix.Mobile.ViewModel
                 {
                     // Sorted by Id so the panel shows the surahs in order of their identifiers,
                     // whatever order the service returns.
-                    data.OrderBy(o => o.Id).ToList().ForEach(s => SourahList.Add(new SourahViewModel(s)));
+                    MainThread.BeginInvokeOnMainThread(() => data.OrderBy(o => o.Id).ToList().ForEach(s => SourahList.Add(new SourahViewModel(s))));
                 }
             });
             ReaderSelectedCommand = new Command<ReaderViewModel>((rvm) =>

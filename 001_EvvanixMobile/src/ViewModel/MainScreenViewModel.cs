@@ -7,6 +7,7 @@ using System.Collections.ObjectModel;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using Microsoft.AppCenter.Crashes;
+using Xamarin.Essentials;
 using Xamarin.Forms;
 
 namespace Evvanix.Mobile.ViewModel
@@ -71,8 +72,8 @@ namespace Evvanix.Mobile.ViewModel
             LastSeenVideos = Constants.RecentViewed;
             TopReaders = new ObservableCollection<ReaderViewModel>();
 
-            // The continuations run on pool threads and set properties and fill collections off
-            // the UI thread.
+            // The continuations run on pool threads; they set the live stream there and fill the
+            // bound collections on the main thread.
             var liveTask = _webApi.GetLiveStream((int)LocalizationService.Current.GetCurrentLanguage()).ContinueWith(ls =>
             {
                 var temp = ls.Result;
@@ -87,11 +88,11 @@ namespace Evvanix.Mobile.ViewModel
                 var videosList = videoResult.Result;
                 if (videosList != null && videosList.Count > 0)
                 {
-                    videosList.ForEach(v =>
+                    MainThread.BeginInvokeOnMainThread(() => videosList.ForEach(v =>
                     {
                         var temp = new VideoViewModel(v);
                         TopVideos.Add(temp);
-                    });
+                    }));
                 }
             });
 
@@ -100,10 +101,10 @@ namespace Evvanix.Mobile.ViewModel
                 var readers = ReadersResult.Result;
                 if (readers != null && readers.Count > 0)
                 {
-                    readers.ForEach(r =>
+                    MainThread.BeginInvokeOnMainThread(() => readers.ForEach(r =>
                     {
                         TopReaders.Add(new ReaderViewModel(r));
-                    });
+                    }));
                 }
             });
 
