@@ -1,7 +1,7 @@
 // Stand-in for the recitation web service, which can't be reached from here: a small HTTP server on
 // 127.0.0.1 that answers the app's requests from the data file it ships (data.json), filtering for
 // real by the query's LangID, ReadersID, SuraID and VideoID:
-//   Livestream?LangID=  Readers?LangID=  Sura?LangID=  Videos?LangID=[&ReadersID=][&SuraID=]  Videos?VideoID=
+//   Livestream?LangID=  Readers?LangID=  Sura?LangID=  Videos?LangID=[&ReadersID=][&SuraID=]  Videos?VideoID=&LangID=
 using System;
 using System.IO;
 using System.Linq;

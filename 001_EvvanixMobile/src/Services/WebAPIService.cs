@@ -184,7 +184,7 @@ namespace Evvanix.Mobile.Services
         }
         internal async Task<VideoDetail> GetVideoDetail(int LangId, long videoId)
         {
-            var ret = await GetGenericAsync<VideoDetail>(string.Format("Videos?VideoID={0}", videoId)).ConfigureAwait(false);
+            var ret = await GetGenericAsync<VideoDetail>(string.Format("Videos?VideoID={0}&LangID={1}", videoId, LangId)).ConfigureAwait(false);
 
             return ret;
         }
