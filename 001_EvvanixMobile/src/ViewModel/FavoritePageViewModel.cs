@@ -39,13 +39,13 @@ namespace Evvanix.Mobile.ViewModel
                 HelperFuncs.SaveFavoritesToPreferances();
             });
 
-            PlayVideoCommand = new Command<VideoViewModel>((vvm) =>
+            PlayVideoCommand = new Command<VideoViewModel>(async (vvm) =>
             {
                 try
                 {
                     // Pushes onto the page's own navigation stack, so back returns here, unlike
                     // the main page swaps above.
-                    Navigation.PushAsync(new PlaySourahPage(vvm.model));
+                    await Navigation.PushAsync(new PlaySourahPage(vvm.model));
                 }
                 catch (Exception e)
                 {
