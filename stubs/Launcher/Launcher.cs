@@ -1,6 +1,7 @@
 // The launcher: does Android's part for the app on this machine. With the recitation service
-// stand-in running where the app's setting points, it starts the activity marked MainLauncher the way Android does, waits until the app shows its first page, prints what that page
-// shows (its texts, and its lists' items through their item templates), and exits.
+// stand-in running where the app's setting points, it starts the activity marked MainLauncher the
+// way Android does, waits until the app shows its first page, prints what that page shows (its
+// texts, and its lists' items through their item templates), and exits.
 using System;
 using System.Collections.Generic;
 using System.Linq;
