@@ -1,7 +1,9 @@
 // Stand-in for the parts of the Android API (Mono.Android) and AppCompat that the Android head
 // calls. There is no Android runtime here: ActivityThread runs an activity's lifecycle the way
-// Android does, on the caller's thread, and Log and Toast write to the console.
+// Android does, on the main thread (the main looper), and Log and Toast write to the console.
 using System;
+using System.Collections.Concurrent;
+using System.Threading;
 using Android.App;
 using Android.Content;
 using Android.OS;
@@ -77,7 +79,7 @@ namespace Android.Content
     {
         public virtual void StartActivity(Intent intent)
         {
-            ActivityThread.Launch(intent.ActivityType);
+            Looper.MainLooper.Post(() => ActivityThread.Launch(intent.ActivityType));
         }
     }
 
@@ -100,6 +102,53 @@ namespace Android.OS
 
     public class PersistableBundle
     {
+    }
+
+    /// <summary>
+    /// The main thread. There is no UI thread here: work posted to the main looper runs in order on
+    /// its own thread, and a caller such as the launcher or a test runs work on the main thread by
+    /// entering it with Run, as Android's instrumentation does; either way one piece of work runs
+    /// at a time.
+    /// </summary>
+    public sealed class Looper
+    {
+        public static Looper MainLooper { get; } = new Looper();
+
+        readonly BlockingCollection<Action> queue = new BlockingCollection<Action>();
+
+        Looper()
+        {
+            new Thread(() =>
+            {
+                foreach (var work in queue.GetConsumingEnumerable())
+                {
+                    try
+                    {
+                        Run(work);
+                    }
+                    catch (Exception e)
+                    {
+                        Console.Error.WriteLine("FATAL EXCEPTION: main " + e);
+                    }
+                }
+            }) { IsBackground = true, Name = "main" }.Start();
+        }
+
+        public bool IsCurrentThread => Monitor.IsEntered(queue);
+
+        public void Post(Action work) => queue.Add(work);
+
+        public void Run(Action work)
+        {
+            lock (queue)
+                work();
+        }
+
+        public T Run<T>(Func<T> work)
+        {
+            lock (queue)
+                return work();
+        }
     }
 }
 

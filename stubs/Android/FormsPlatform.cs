@@ -170,18 +170,17 @@ namespace Xamarin.Forms.Platform.Android
     }
 
     /// <summary>
-    /// The caller's thread is the main thread: work sent to it runs inline, and timers call back on
-    /// pool threads.
+    /// Work sent to the main thread and timers' callbacks are posted to the main looper.
     /// </summary>
     class AndroidPlatformServices : IPlatformServices
     {
-        public bool IsInvokeRequired => false;
+        public bool IsInvokeRequired => !Looper.MainLooper.IsCurrentThread;
 
         public OSAppTheme RequestedTheme => OSAppTheme.Light;
 
         public string RuntimePlatform => Device.Android;
 
-        public void BeginInvokeOnMainThread(Action action) => action();
+        public void BeginInvokeOnMainThread(Action action) => Looper.MainLooper.Post(action);
 
         public Ticker CreateTicker() => new TimerTicker();
 
@@ -222,13 +221,13 @@ namespace Xamarin.Forms.Platform.Android
         public void StartTimer(TimeSpan interval, Func<bool> callback)
         {
             Timer timer = null;
-            timer = new Timer(state =>
+            timer = new Timer(state => Looper.MainLooper.Post(() =>
             {
                 if (callback())
                     timer.Change(interval, Timeout.InfiniteTimeSpan);
                 else
                     timer.Dispose();
-            }, null, interval, Timeout.InfiniteTimeSpan);
+            }), null, interval, Timeout.InfiniteTimeSpan);
         }
 
         public void QuitApplication() => Environment.Exit(0);

@@ -8,6 +8,7 @@ using System.Linq;
 using System.Reflection;
 using System.Threading.Tasks;
 using Android.App;
+using Android.OS;
 using Evvanix.Mobile.Helpers;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
@@ -37,7 +38,7 @@ namespace Launcher
             {
                 var launcher = Assembly.Load(AppAssembly).GetTypes()
                     .Single(t => t.GetCustomAttribute<ActivityAttribute>()?.MainLauncher == true);
-                ActivityThread.Launch(launcher);
+                Looper.MainLooper.Post(() => ActivityThread.Launch(launcher));
                 if (!shown.Task.Wait(TimeSpan.FromSeconds(60)))
                     throw new TimeoutException("The app showed no page.");
                 return shown.Task.Result;
@@ -70,15 +71,20 @@ namespace Launcher
         }
 
         /// <summary>
-        /// The texts an element shows, in order; each list item is one line.
+        /// The texts an element shows, in order; each list item is one line. Read on the main thread.
         /// </summary>
         public static IEnumerable<string> Describe(Element element)
+        {
+            return Looper.MainLooper.Run(() => Lines(element).ToList());
+        }
+
+        static IEnumerable<string> Lines(Element element)
         {
             if (element is Label label && !string.IsNullOrEmpty(label.Text))
                 yield return label.Text;
             foreach (var child in Children(element))
             {
-                var lines = Describe(child);
+                var lines = Lines(child);
                 if (element is ItemsView)
                     lines = new[] { "  - " + string.Join(" | ", lines) };
                 foreach (var line in lines)

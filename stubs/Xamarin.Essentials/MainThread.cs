@@ -1,12 +1,19 @@
-// Stand-in for Xamarin.Essentials.MainThread (the served package throws on this platform). This
-// machine has no UI thread, so the caller's thread is the main thread and work runs inline, as
-// Essentials does when it is called on the main thread.
+// Stand-in for Xamarin.Essentials.MainThread (the served package throws on this platform). Work runs
+// at once on the main thread, and is sent there from any other thread through the platform that
+// Xamarin.Forms was given, as Essentials posts it to Android's main looper.
 using System;
+using Xamarin.Forms;
 
 namespace Xamarin.Essentials
 {
     public static class MainThread
     {
-        public static void BeginInvokeOnMainThread(Action action) => action();
+        public static void BeginInvokeOnMainThread(Action action)
+        {
+            if (Device.IsInvokeRequired)
+                Device.BeginInvokeOnMainThread(action);
+            else
+                action();
+        }
     }
 }

@@ -1,3 +1,4 @@
+using Android.OS;
 using Evvanix.Mobile.Model;
 using Evvanix.Mobile.Pages;
 using Evvanix.Mobile.ViewModel;
@@ -24,11 +25,10 @@ namespace Evvanix.Mobile.Tests
         {
             Launcher.Launcher.Start();
             // Android refuses PushAsync for a page that is not inside a NavigationPage.
-            var page = new QuranPage();
-            Application.Current.MainPage = page;
+            var page = Looper.MainLooper.Run(() => Application.Current.MainPage = new QuranPage());
             var video = new VideoViewModel(new VideoModel { Id = 1, Name = "Al-Fatiha" });
 
-            var output = ConsoleOutput.Of(() => ((QuranPageViewModel)page.BindingContext).PlayVideoCommand.Execute(video));
+            var output = ConsoleOutput.Of(() => Looper.MainLooper.Run(() => ((QuranPageViewModel)page.BindingContext).PlayVideoCommand.Execute(video)));
 
             Assert.Contains("Toast (Long): PushAsync is not supported globally on Android, please use a NavigationPage.", output);
             Assert.Contains("Crashes.TrackError: InvalidOperationException: PushAsync is not supported globally on Android", output);

@@ -13,7 +13,8 @@ namespace Evvanix.Mobile.Tests
         {
             var previous = Console.Out;
             var output = new StringWriter();
-            Console.SetOut(TextWriter.Synchronized(output));
+            var synchronized = TextWriter.Synchronized(output);
+            Console.SetOut(synchronized);
             try
             {
                 action();
@@ -22,7 +23,9 @@ namespace Evvanix.Mobile.Tests
             {
                 Console.SetOut(previous);
             }
-            return output.ToString();
+            // Other threads may still be writing; the synchronized writer holds itself while it writes.
+            lock (synchronized)
+                return output.ToString();
         }
     }
 }

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using Android.OS;
 using Evvanix.Mobile.FormsVideoLibrary;
 using Evvanix.Mobile.Helpers;
 using Evvanix.Mobile.Model;
@@ -54,7 +55,10 @@ namespace Evvanix.Mobile.Tests
             PlayFromMainScreen(102);
             Phone.Tap(Phone.Label(Phone.Shown, MainResource.lblHome));
 
-            var lines = Launcher.Launcher.Describe(Phone.Shows<MainScreenPage>()).ToList();
+            var main = Phone.Shows<MainScreenPage>();
+            var viewModel = (MainScreenViewModel)main.BindingContext;
+            Phone.WaitUntil(() => viewModel.TopVideos.Count == 5 && viewModel.TopReaders.Count == 3);
+            var lines = Launcher.Launcher.Describe(main).ToList();
 
             Assert.Equal(new[] { "العربية", "مباشر", "أكمل المشاهدة", "  - 00:21:00 | سورة يس | مشاري راشد العفاسي", "الأكثر مشاهدة" }, lines.Take(5));
             Assert.Contains("  - 02:03:00 | سورة البقرة | سعد الغامدي", lines);
@@ -74,6 +78,8 @@ namespace Evvanix.Mobile.Tests
             Assert.NotSame(main, rebuilt);
             Assert.Equal("en", LocalizationService.Current.CultureInfo.Name);
             Assert.Equal(FlowDirection.LeftToRight, rebuilt.FlowDirection);
+            var topVideos = ((MainScreenViewModel)rebuilt.BindingContext).TopVideos;
+            Phone.WaitUntil(() => topVideos.Count == 5);
             var lines = Launcher.Launcher.Describe(rebuilt).ToList();
             Assert.Contains("Top Viewed", lines);
             Assert.Contains("  - 00:01:35 | Surah Al-Fatiha | Mishary Rashid Alafasy", lines);
@@ -132,9 +138,9 @@ namespace Evvanix.Mobile.Tests
 
             var playPause = Phone.Elements(play).OfType<ImageButton>().Single();
             Phone.WaitUntil(() => player.Status == VideoStatus.Playing);
-            playPause.SendClicked();
+            Looper.MainLooper.Run(playPause.SendClicked);
             Phone.WaitUntil(() => player.Status == VideoStatus.Paused);
-            playPause.SendClicked();
+            Looper.MainLooper.Run(playPause.SendClicked);
             Phone.WaitUntil(() => player.Status == VideoStatus.Playing);
 
             Phone.Tap(Icon(play, "PlayerforwardActive"));
@@ -158,10 +164,10 @@ namespace Evvanix.Mobile.Tests
             Assert.Equal("https://media.example.org/live/server2.m3u8", ((UriVideoSource)player.Source).Uri);
 
             Phone.Tap(Phone.Label(live, MainResource.lblSelectServerURL));
-            Assert.True(live.SendBackButtonPressed());
+            Assert.True(Looper.MainLooper.Run(live.SendBackButtonPressed));
             Assert.False(viewModel.IsServerPannelVisible);
             Assert.Same(live, Phone.Shown);
-            live.SendBackButtonPressed();
+            Looper.MainLooper.Run(live.SendBackButtonPressed);
             Phone.Shows<MainScreenPage>();
         }
 

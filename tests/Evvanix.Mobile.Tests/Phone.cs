@@ -4,6 +4,7 @@ using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Threading;
+using Android.OS;
 using Evvanix.Mobile.Helpers;
 using Evvanix.Mobile.Services;
 using Xamarin.Essentials;
@@ -14,7 +15,8 @@ namespace Evvanix.Mobile.Tests
 {
     /// <summary>
     /// Starts the app as the launcher does, against the tests' own recitation service, and uses it as
-    /// a user does: taps run a tap gesture's command with the parameter its binding gives.
+    /// a user does, on the main thread: taps run a tap gesture's command with the parameter its
+    /// binding gives.
     /// </summary>
     static class Phone
     {
@@ -70,7 +72,7 @@ namespace Evvanix.Mobile.Tests
         /// </summary>
         public static IEnumerable<Element> Elements(Element root)
         {
-            return new[] { root }.Concat(Launcher.Launcher.Children(root).SelectMany(Elements));
+            return Looper.MainLooper.Run(() => new[] { root }.Concat(Launcher.Launcher.Children(root).SelectMany(Elements)).ToList());
         }
 
         public static Label Label(Element root, string text) => Elements(root).OfType<Label>().First(l => l.Text == text);
@@ -78,17 +80,18 @@ namespace Evvanix.Mobile.Tests
         public static ItemsView List(Element root, object items) => Elements(root).OfType<ItemsView>().First(l => l.ItemsSource == items);
 
         /// <summary>
-        /// The view a list shows for its first item that matches.
+        /// The view a list shows for its first item that matches, once the list has it.
         /// </summary>
         public static View Item<T>(ItemsView list, Func<T, bool> match)
         {
-            return Launcher.Launcher.ItemView(list, list.ItemsSource.Cast<T>().First(match));
+            WaitUntil(() => list.ItemsSource.Cast<T>().Any(match));
+            return Looper.MainLooper.Run(() => Launcher.Launcher.ItemView(list, list.ItemsSource.Cast<T>().First(match)));
         }
 
         /// <summary>
         /// Taps the element: the tap gesture on it or the nearest element around it, else inside it.
         /// </summary>
-        public static void Tap(Element element)
+        public static void Tap(Element element) => Looper.MainLooper.Run(() =>
         {
             var around = new List<Element>();
             for (var e = element; e != null; e = e.Parent)
@@ -96,16 +99,23 @@ namespace Evvanix.Mobile.Tests
             var view = around.Concat(Elements(element)).OfType<View>()
                 .First(v => v.GestureRecognizers.OfType<TapGestureRecognizer>().Any());
             view.GestureRecognizers.OfType<TapGestureRecognizer>().First().SendTapped(view);
-        }
+        });
 
+        /// <summary>
+        /// Waits until the condition holds, then until the main thread has done the work already
+        /// sent to it, such as the other bindings that the same change updates.
+        /// </summary>
         public static void WaitUntil(Func<bool> condition)
         {
             var deadline = DateTime.UtcNow.AddSeconds(10);
-            while (!condition())
+            while (!Looper.MainLooper.Run(condition))
             {
                 Assert.True(DateTime.UtcNow < deadline, "Timed out waiting.");
                 Thread.Sleep(20);
             }
+            var idle = new ManualResetEventSlim();
+            Looper.MainLooper.Post(idle.Set);
+            Assert.True(idle.Wait(TimeSpan.FromSeconds(10)), "Timed out waiting.");
         }
     }
 }
