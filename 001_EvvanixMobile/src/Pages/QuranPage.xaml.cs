@@ -1,125 +1,131 @@
+using System.Linq;
+
+using Xamarin.Essentials;
 using Xamarin.Forms;
+using Xamarin.Forms.Shapes;
+using Rectangle = Xamarin.Forms.Rectangle;
 using Xamarin.Forms.Xaml;
+using Evvanix.Mobile.Helpers;
+using Evvanix.Mobile.Resx;
+using Evvanix.Mobile.ViewModel;
 
 namespace Evvanix.Mobile.Pages
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class QuranPage : ContentPage
     {
         /// <summary>
-        /// Each row is a 60-high grid with two equal rows and columns in a 0.70 : 1 : 1 ratio, so
-        /// the photo takes about 26% of the width and the two text columns about 37% each.
+        /// Builds the item templates in code; both templates bind their taps to the page's
+        /// BindingContext, so that context must expose SelectSourahCommand and
+        /// ReaderSelectedCommand.
         /// </summary>
-        private DataTemplate CreateVideoItemTemplate()
+        public QuranPage() : this(null)
         {
-            return new DataTemplate(() =>
+        }
+
+        /// <summary>
+        /// Opens the page with the given reader already chosen; null leaves the choice open.
+        /// </summary>
+        public QuranPage(ReaderViewModel reader)
+        {
+            InitializeComponent();
+            lstVideos.ItemTemplate = CreateVideoItemTemplate();
+                   
+            QuranSourah.ItemTemplate = new DataTemplate(() =>
             {
-                var grid = new Grid
+                StackLayout stk = new StackLayout { Orientation = StackOrientation.Horizontal, HorizontalOptions = LayoutOptions.FillAndExpand };
+                Label name = new Label
                 {
-                    ColumnDefinitions =
-                    {
-                        new ColumnDefinition { Width = new GridLength(.70, GridUnitType.Star) },
-                        new ColumnDefinition { Width = new GridLength(1, GridUnitType.Star) },
-                        new ColumnDefinition { Width = new GridLength(1, GridUnitType.Star) }
-                    },
-                    RowDefinitions =
-                    {
-                        new RowDefinition { Height = new GridLength(1, GridUnitType.Star) },
-                        new RowDefinition { Height = new GridLength(1, GridUnitType.Star) }
-                    },
-                    Padding = new Thickness(5),
-                    HeightRequest = 60
+                    HorizontalOptions = LayoutOptions.StartAndExpand,
+                    FontSize = 14,
+                    VerticalTextAlignment = (TextAlignment)new TextAlignmentConverter().ConvertFromInvariantString("Center")
+
                 };
+                name.SetBinding(Label.TextColorProperty, new Binding("SelectedTextColor"));
 
-                var tap = new TapGestureRecognizer();
-                // Each row's BindingContext is its list item, so the play command is looked up on
-                // the page's BindingContext through QuranPageReferance instead; the row's item has
-                // no such command.
-                tap.SetBinding(TapGestureRecognizer.CommandProperty, new Binding("BindingContext.PlayVideoCommand", source: QuranPageReferance));
-                // "." passes the row's own bound item as the parameter, so the command receives
-                // the tapped item itself.
-                tap.SetBinding(TapGestureRecognizer.CommandParameterProperty, ".");
-                grid.GestureRecognizers.Add(tap);
-
-                // Fill stretches the photo to the frame without keeping its aspect ratio.
-                var readerImage = new Image { Aspect = Aspect.Fill };
-                readerImage.SetBinding(Image.SourceProperty, "model.ReaderPicUrl");
-
-                var imageFrame = new Frame
+                Image image = new Image
                 {
-                    IsClippedToBounds = true,
-                    Padding = new Thickness(0),
-                    Margin = new Thickness(5, 0),
-                    CornerRadius = 9,
-                    Content = readerImage
+                    Source = (ImageSource)new ImageSourceConverter().ConvertFromInvariantString("checkonlight.png"),
+                    HorizontalOptions = LayoutOptions.Center
                 };
-                Grid.SetColumn(imageFrame, 0);
-                // The photo spans both rows so it stays as tall as the two stacked text lines
-                // beside it.
-                Grid.SetRowSpan(imageFrame, 2);
-                grid.Children.Add(imageFrame);
+                image.SetBinding(Image.IsVisibleProperty, new Binding("IsSelected"));
 
-                var nameLabel = new Label
-                {
-                    TextColor = Color.White,
-                    FontSize = 13,
-                    FontAttributes = FontAttributes.Bold
-                };
-                nameLabel.SetBinding(Label.TextProperty, "model.Name");
-                Grid.SetColumn(nameLabel, 1);
-                Grid.SetRow(nameLabel, 0);
-                grid.Children.Add(nameLabel);
+                TapGestureRecognizer tap = new TapGestureRecognizer();
+                // The row's own BindingContext is the list item, so the command is looked up
+                // through QuranPageReferance to reach the page's BindingContext instead of the
+                // item.
+                tap.SetBinding(TapGestureRecognizer.CommandProperty, new Binding("BindingContext.SelectSourahCommand", source: QuranPageReferance));
+                // Binding "." passes the whole item, not just its model, as the command parameter.
+                tap.SetBinding(TapGestureRecognizer.CommandParameterProperty, new Binding("."));
+                stk.GestureRecognizers.Add(tap);
 
-                var readerNameLabel = new Label
-                {
-                    TextColor = Color.White,
-                    FontSize = 13,
-                    Opacity = 0.6
-                };
-                readerNameLabel.SetBinding(Label.TextProperty, "model.ReaderName");
-                Grid.SetColumn(readerNameLabel, 1);
-                Grid.SetRow(readerNameLabel, 1);
-                grid.Children.Add(readerNameLabel);
+                // Items expose the chapter under "Model" with a capital M, while reader items use
+                // "model"; binding paths are case-sensitive.
+                name.SetBinding(Label.TextProperty, new Binding("Model.Name"));
+                stk.Children.Add(name);
 
-                var viewsLayout = new StackLayout
-                {
-                    Orientation = StackOrientation.Horizontal,
-                    HorizontalOptions = LayoutOptions.EndAndExpand
-                };
-                // Column and row are set on the stack itself, since it alone is a direct child of
-                // the grid.
-                Grid.SetColumn(viewsLayout, 2);
-                Grid.SetRow(viewsLayout, 0);
+                stk.Children.Add(image);
 
-                var viewsLabel = new Label
-                {
-                    TextColor = Color.White,
-                    FontSize = 13,
-                    FontAttributes = FontAttributes.Bold,
-                    VerticalTextAlignment = TextAlignment.Center
-                };
-                viewsLabel.SetBinding(Label.TextProperty, "model.NumberOfViews");
-                viewsLayout.Children.Add(viewsLabel);
-                // The eye icon comes after the count, so it sits to the right of the number.
-                viewsLayout.Children.Add(new Image { Source = ImageSource.FromFile("eye.png") });
-                grid.Children.Add(viewsLayout);
-
-                var durationLabel = new Label
-                {
-                    TextColor = Color.White,
-                    FontSize = 13,
-                    FontAttributes = FontAttributes.Bold,
-                    HorizontalOptions = LayoutOptions.EndAndExpand
-                };
-                // Unlike the other bindings this path has no "model." prefix, so VideoDuration is
-                // read straight off the row's item.
-                durationLabel.SetBinding(Label.TextProperty, "VideoDuration");
-                Grid.SetColumn(durationLabel, 2);
-                Grid.SetRow(durationLabel, 1);
-                grid.Children.Add(durationLabel);
-
-                return grid;
+                return stk;
             });
+
+            // Ring and photo share one AbsoluteLayout cell so the orange ring sits behind the
+            // round photo.
+            QuranReader.ItemTemplate = new DataTemplate(() =>
+            {
+                StackLayout stk = new StackLayout { Orientation = StackOrientation.Vertical };
+                AbsoluteLayout abs = new AbsoluteLayout { HorizontalOptions = LayoutOptions.FillAndExpand, VerticalOptions = LayoutOptions.FillAndExpand };
+
+                Ellipse ell = new Ellipse { Stroke = (Brush)new BrushTypeConverter().ConvertFromInvariantString("#FFFF9900"), StrokeThickness = 4, Fill= (Brush)new BrushTypeConverter().ConvertFromInvariantString("White"), HorizontalOptions = LayoutOptions.Center, VerticalOptions = LayoutOptions.Center, WidthRequest=110, HeightRequest=110 };
+                ell.SetBinding(IsVisibleProperty, new Binding("IsSelected"));
+                // With AbsoluteLayoutFlags.All these bounds are proportional: full width and
+                // height, anchored at the end, so both children fill the layout.
+                AbsoluteLayout.SetLayoutBounds(ell, new Rectangle(1, 1, 1, 1));
+                AbsoluteLayout.SetLayoutFlags(ell, AbsoluteLayoutFlags.All);                
+                abs.Children.Add(ell);
+
+
+                Image image = new Image
+                {
+                    Aspect = Aspect.AspectFill,
+                    WidthRequest=90,
+                    HeightRequest=90,
+                    HorizontalOptions = LayoutOptions.Center,
+                    VerticalOptions = LayoutOptions.Center
+                };
+                // Reader items use the lowercase "model" path, unlike the chapter template.
+                image.SetBinding(Image.SourceProperty, new Binding("model.ReaderPicUrl"));
+
+                // Clip coordinates are local to the 90x90 image, so centre 45,45 with radius 45
+                // gives a full circle; these must change with the size.
+                image.Clip = new EllipseGeometry { Center = (Point)new PointTypeConverter().ConvertFromInvariantString("45,45"), RadiusX = 45, RadiusY = 45};
+
+                AbsoluteLayout.SetLayoutBounds(image, new Rectangle(1, 1, 1, 1));
+                AbsoluteLayout.SetLayoutFlags(image, AbsoluteLayoutFlags.All);
+
+                TapGestureRecognizer tap = new TapGestureRecognizer();
+                tap.SetBinding(TapGestureRecognizer.CommandProperty, new Binding("BindingContext.ReaderSelectedCommand", source: QuranPageReferance));
+                tap.SetBinding(TapGestureRecognizer.CommandParameterProperty, new Binding("."));
+                // Only the photo takes the tap, not the name label below it.
+                image.GestureRecognizers.Add(tap);
+
+                abs.Children.Add(image);
+                stk.Children.Add(abs);
+
+
+                Label name = new Label
+                {
+                    HorizontalOptions = LayoutOptions.Center
+                };
+                name.SetBinding(Label.TextProperty, new Binding("model.ReaderName"));
+                name.SetValue(Label.HorizontalOptionsProperty, LayoutOptions.Center);
+                name.SetValue(Label.HorizontalTextAlignmentProperty, (TextAlignment)new TextAlignmentConverter().ConvertFromInvariantString("Center"));
+
+                stk.Children.Add(name);
+
+                return stk;
+            });
+
+            BindingContext = new QuranPageViewModel(Navigation, reader);
         }
     }
 }
