@@ -55,7 +55,7 @@ namespace Evvanix.Mobile.Pages
                 var name = new Label
                 {
                     FontSize = 12,
-                    TextColor = new Color(1, 1, 1, 1),
+                    TextColor = Color.White,
                     HorizontalTextAlignment = TextAlignment.Center,
                     LineBreakMode = LineBreakMode.WordWrap,
                     WidthRequest = 80

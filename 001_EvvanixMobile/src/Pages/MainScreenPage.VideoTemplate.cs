@@ -93,7 +93,7 @@ namespace Evvanix.Mobile.Pages
 
                 Frame cardDurationFrame = new Frame
                 {
-                    BackgroundColor = new Color(0, 0, 0, 1),
+                    BackgroundColor = Color.Black,
                     Opacity = .3,
                 };
 
@@ -116,7 +116,7 @@ namespace Evvanix.Mobile.Pages
                 {
                     HorizontalTextAlignment = TextAlignment.Center,
                     HorizontalOptions = LayoutOptions.CenterAndExpand,
-                    TextColor = new Color(1, 1, 1, 1),
+                    TextColor = Color.White,
                     FontSize = 10,
                 };
 

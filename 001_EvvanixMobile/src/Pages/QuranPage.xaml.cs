@@ -37,14 +37,14 @@ namespace Evvanix.Mobile.Pages
                 {
                     HorizontalOptions = LayoutOptions.StartAndExpand,
                     FontSize = 14,
-                    VerticalTextAlignment = (TextAlignment)new TextAlignmentConverter().ConvertFromInvariantString("Center")
+                    VerticalTextAlignment = TextAlignment.Center
 
                 };
                 name.SetBinding(Label.TextColorProperty, new Binding("SelectedTextColor"));
 
                 Image image = new Image
                 {
-                    Source = (ImageSource)new ImageSourceConverter().ConvertFromInvariantString("checkonlight.png"),
+                    Source = ImageSource.FromFile("checkonlight.png"),
                     HorizontalOptions = LayoutOptions.Center
                 };
                 image.SetBinding(Image.IsVisibleProperty, new Binding("IsSelected"));
@@ -75,7 +75,7 @@ namespace Evvanix.Mobile.Pages
                 StackLayout stk = new StackLayout { Orientation = StackOrientation.Vertical };
                 AbsoluteLayout abs = new AbsoluteLayout { HorizontalOptions = LayoutOptions.FillAndExpand, VerticalOptions = LayoutOptions.FillAndExpand };
 
-                Ellipse ell = new Ellipse { Stroke = (Brush)new BrushTypeConverter().ConvertFromInvariantString("#FFFF9900"), StrokeThickness = 4, Fill= (Brush)new BrushTypeConverter().ConvertFromInvariantString("White"), HorizontalOptions = LayoutOptions.Center, VerticalOptions = LayoutOptions.Center, WidthRequest=110, HeightRequest=110 };
+                Ellipse ell = new Ellipse { Stroke = new SolidColorBrush(Color.FromHex("#FFFF9900")), StrokeThickness = 4, Fill= new SolidColorBrush(Color.White), HorizontalOptions = LayoutOptions.Center, VerticalOptions = LayoutOptions.Center, WidthRequest=110, HeightRequest=110 };
                 ell.SetBinding(IsVisibleProperty, new Binding("IsSelected"));
                 // With AbsoluteLayoutFlags.All these bounds are proportional: full width and
                 // height, anchored at the end, so both children fill the layout.
@@ -97,7 +97,7 @@ namespace Evvanix.Mobile.Pages
 
                 // Clip coordinates are local to the 90x90 image, so centre 45,45 with radius 45
                 // gives a full circle; these must change with the size.
-                image.Clip = new EllipseGeometry { Center = (Point)new PointTypeConverter().ConvertFromInvariantString("45,45"), RadiusX = 45, RadiusY = 45};
+                image.Clip = new EllipseGeometry { Center = new Point(45, 45), RadiusX = 45, RadiusY = 45};
 
                 AbsoluteLayout.SetLayoutBounds(image, new Rectangle(1, 1, 1, 1));
                 AbsoluteLayout.SetLayoutFlags(image, AbsoluteLayoutFlags.All);
@@ -118,7 +118,7 @@ namespace Evvanix.Mobile.Pages
                 };
                 name.SetBinding(Label.TextProperty, new Binding("model.ReaderName"));
                 name.SetValue(Label.HorizontalOptionsProperty, LayoutOptions.Center);
-                name.SetValue(Label.HorizontalTextAlignmentProperty, (TextAlignment)new TextAlignmentConverter().ConvertFromInvariantString("Center"));
+                name.SetValue(Label.HorizontalTextAlignmentProperty, TextAlignment.Center);
 
                 stk.Children.Add(name);
 
