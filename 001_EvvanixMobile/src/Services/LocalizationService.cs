@@ -56,7 +56,7 @@ namespace Evvanix.Mobile.Services
             {
                 // Returns the first language whose description occurs within the lower-cased
                 // culture name, and the enum default when none matches.
-                return Enum.GetValues(typeof(Enums.Enums.Language)).OfType<Enums.Enums.Language>().Where(x => ci.ToString().ToLower().Contains(((Enum)x).GetDescription())).Select(x => x).FirstOrDefault();
+                return Enum.GetValues(typeof(Enums.Enums.Language)).OfType<Enums.Enums.Language>().Where(x => ci.ToString().ToLower().Contains(x.GetDescription())).FirstOrDefault();
             }
             // With no culture set, it falls back to the saved preference, which defaults to 1.
             return (Enums.Enums.Language)Preferences.Get(Constants.CurrentLanguageKey, 1);

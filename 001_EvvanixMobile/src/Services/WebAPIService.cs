@@ -159,34 +159,20 @@ namespace Evvanix.Mobile.Services
         /// <returns>LiveStreamModel</returns>
         internal async Task<LiveStreamModel> GetLiveStream(int getCurrentLanguage)
         {
-            var ret = await GetGenericAsync<LiveStreamModel>(string.Format("Livestream?LangID={0}", getCurrentLanguage)).ConfigureAwait(false);
-
-            // A failed request gives null, so null is also what callers get back here.
-            if (ret != null)
-            {
-                return ret as LiveStreamModel;
-            }
-
-            return null;
+            return await GetGenericAsync<LiveStreamModel>(string.Format("Livestream?LangID={0}", getCurrentLanguage)).ConfigureAwait(false);
         }
         internal async Task<List<ReaderModel>> GetAllReaders(int LangId)
         {
-            var ret = await GetGenericAsync<List<ReaderModel>>(string.Format("Readers?LangID={0}", LangId)).ConfigureAwait(false);
-
-            return ret;
+            return await GetGenericAsync<List<ReaderModel>>(string.Format("Readers?LangID={0}", LangId)).ConfigureAwait(false);
         }
 
         internal async Task<List<VideoModel>> GetTopVideos(int LangId)
         {
-            var ret = await GetGenericAsync<List<VideoModel>>(string.Format("Videos?LangID={0}", LangId)).ConfigureAwait(false);
-
-            return ret;
+            return await GetGenericAsync<List<VideoModel>>(string.Format("Videos?LangID={0}", LangId)).ConfigureAwait(false);
         }
         internal async Task<VideoDetail> GetVideoDetail(int LangId, long videoId)
         {
-            var ret = await GetGenericAsync<VideoDetail>(string.Format("Videos?VideoID={0}&LangID={1}", videoId, LangId)).ConfigureAwait(false);
-
-            return ret;
+            return await GetGenericAsync<VideoDetail>(string.Format("Videos?VideoID={0}&LangID={1}", videoId, LangId)).ConfigureAwait(false);
         }
         /// <summary>
         /// Gets the sourah list asynchronous.
@@ -194,9 +180,7 @@ namespace Evvanix.Mobile.Services
         /// <returns>List of SourahModel</returns>
         internal async Task<List<SourahModel>> GetSourahList(int LangId)
         {
-            var ret = await GetGenericAsync<List<SourahModel>>(string.Format("Sura?LangID={0}", LangId)).ConfigureAwait(false);
-
-            return ret;
+            return await GetGenericAsync<List<SourahModel>>(string.Format("Sura?LangID={0}", LangId)).ConfigureAwait(false);
         }
 
         /// <summary>
@@ -208,9 +192,7 @@ namespace Evvanix.Mobile.Services
             // Each filter is added only when it has a value. LangId 2, ReaderId 5 and no SourahId
             // give "Videos?LangID=2&ReadersID=5".
             string url = string.Format("Videos?LangID={0}",LangId) + (ReaderId.HasValue ? string.Format("&ReadersID={0}",ReaderId) : "") + (SourahId.HasValue ? string.Format("&SuraID={0}", SourahId) : "");
-            var ret = await GetGenericAsync<List<VideoModel>>(url).ConfigureAwait(false);
-
-            return ret;
+            return await GetGenericAsync<List<VideoModel>>(url).ConfigureAwait(false);
         }
         /// <summary>
         /// Gets the top readers asynchronous.
@@ -218,9 +200,7 @@ namespace Evvanix.Mobile.Services
         /// <returns>List of ReaderModel</returns>
         internal async Task<List<ReaderModel>> GetTopReaders(int LangId)
         {
-            var ret = await GetGenericAsync<List<ReaderModel>>(string.Format("Readers?LangID={0}", LangId)).ConfigureAwait(false);
-
-            return ret;
+            return await GetGenericAsync<List<ReaderModel>>(string.Format("Readers?LangID={0}", LangId)).ConfigureAwait(false);
         }
         #endregion
 

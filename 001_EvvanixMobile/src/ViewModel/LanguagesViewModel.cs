@@ -75,7 +75,7 @@ namespace Evvanix.Mobile.ViewModel
                 {
                     // Exactly one entry ends up selected when the language is in the list, none
                     // otherwise.
-                    l.IsSelected = l.Model.LangEnum == lang ? true : false;
+                    l.IsSelected = l.Model.LangEnum == lang;
                 });
 
                 tempCurrentSelectedLanguage = Languages.Where(ln => ln.IsSelected).FirstOrDefault();
@@ -111,7 +111,7 @@ namespace Evvanix.Mobile.ViewModel
             {
                 Languages.ForEach(l =>
                 {
-                    l.IsSelected = l.Model.LangEnum == lang ? true : false;
+                    l.IsSelected = l.Model.LangEnum == lang;
                 });
 
                 CurrentSelectedLanguage = Languages.Where(ln => ln.IsSelected).FirstOrDefault();

@@ -91,7 +91,7 @@ namespace Evvanix.Mobile.ViewModel
                 {
                     // Matches by display name; names stay unique because each carries its own
                     // server number.
-                    url.IsSelected = url.Name == u.Name ? true : false;
+                    url.IsSelected = url.Name == u.Name;
                 });
 
                 var temp = LiveStreamUrls.Where(t => t.IsSelected).FirstOrDefault();

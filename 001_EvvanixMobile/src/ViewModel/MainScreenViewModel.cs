@@ -90,8 +90,7 @@ namespace Evvanix.Mobile.ViewModel
                 {
                     MainThread.BeginInvokeOnMainThread(() => videosList.ForEach(v =>
                     {
-                        var temp = new VideoViewModel(v);
-                        TopVideos.Add(temp);
+                        TopVideos.Add(new VideoViewModel(v));
                     }));
                 }
             });
