@@ -47,7 +47,7 @@ namespace Evvanix.Mobile
         {
             Task.Run(() => 
             {
-                var recentJson = Preferences.Get(Constants.RecentViewedKeyKey, default(string));
+                var recentJson = Preferences.Get(Constants.RecentViewedPrefKey, default(string));
                 if (recentJson != null)
                 {
                     var lstRecentViewed = SerializerHelper.Deserialize<System.Collections.Generic.List<VideoModel>>(recentJson).Result;

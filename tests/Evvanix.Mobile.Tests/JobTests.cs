@@ -102,7 +102,7 @@ namespace Evvanix.Mobile.Tests
             // Video 103 has no second server; the others keep their numbers.
             Assert.Equal(new[] { "الخادم", "X", "  - الخادم 1", "  - الخادم 3" }, lines.SkipWhile(l => l != "الخادم").Take(4));
             Assert.Equal(new long[] { 103, 101 }, Constants.RecentViewed.Select(v => v.model.Id));
-            Assert.Equal(new long[] { 103, 101 }, Saved(Constants.RecentViewedKeyKey));
+            Assert.Equal(new long[] { 103, 101 }, Saved(Constants.RecentViewedPrefKey));
         }
 
         [Fact]
@@ -114,7 +114,7 @@ namespace Evvanix.Mobile.Tests
 
             var expected = new long[] { 5, 12, 11, 10, 9, 8, 7, 6, 4, 3 };
             Assert.Equal(expected, Constants.RecentViewed.Select(v => v.model.Id));
-            Assert.Equal(expected, Saved(Constants.RecentViewedKeyKey));
+            Assert.Equal(expected, Saved(Constants.RecentViewedPrefKey));
         }
 
         [Fact]

@@ -28,7 +28,7 @@ namespace Evvanix.Mobile.Tests
         /// </summary>
         public static Page Start()
         {
-            foreach (var key in new[] { Constants.FavoritesPrefKey, Constants.RecentViewedKeyKey })
+            foreach (var key in new[] { Constants.FavoritesPrefKey, Constants.RecentViewedPrefKey })
                 Preferences.Set(key, null);
             Preferences.Set(Constants.CurrentLanguageKey, 1);
             LocalizationService.Current.CultureInfo = null;

@@ -12,7 +12,7 @@ namespace Evvanix.Mobile.Helpers
         public static string APIURL { get; set; } = "http://127.0.0.1:5080/";
 
         public const string FavoritesPrefKey = "Favorites";
-        public const string RecentViewedKeyKey = "RecentViewed";
+        public const string RecentViewedPrefKey = "RecentViewed";
         public const string CurrentLanguageKey = "CurrentLanguage";
 
         public static ObservableCollection<VideoViewModel> Favorites { get; set; }

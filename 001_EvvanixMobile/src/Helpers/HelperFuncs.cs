@@ -18,7 +18,7 @@ namespace Evvanix.Mobile.Helpers
 
         public static void SaveRecentToPreferances()
         {
-            Save(Constants.RecentViewedKeyKey, Constants.RecentViewed);
+            Save(Constants.RecentViewedPrefKey, Constants.RecentViewed);
         }
 
         static void Save(string key, IEnumerable<VideoViewModel> videos)

@@ -22,7 +22,7 @@ namespace Evvanix.Mobile.Pages
                 // "." passes the whole bound item as the command parameter, so the play command
                 // receives the card's item itself.
                 videosviewTapGestureRecognizer.SetBinding(TapGestureRecognizer.CommandParameterProperty, new Binding("."));
-                var videosviewGrid = new StackLayout
+                var videosviewStack = new StackLayout
                 {
                     Orientation = StackOrientation.Vertical,
                     HorizontalOptions = LayoutOptions.Start,
@@ -195,8 +195,8 @@ namespace Evvanix.Mobile.Pages
 
                 // The card is wrapped in the outer stack so the tap recognizer covers the whole
                 // card.
-                videosviewGrid.Children.Add(card);
-                return videosviewGrid;
+                videosviewStack.Children.Add(card);
+                return videosviewStack;
             });
         }
     }
