@@ -255,11 +255,13 @@ namespace Evvanix.Mobile.Tests
             Phone.Tap(Phone.Label(Phone.Shown, MainResource.lblHome));
             PlayFromMainScreen(105);
 
-            Phone.Restart();
+            var first = Phone.Restart();
 
             Phone.WaitUntil(() => Constants.Favorites.Count == 1 && Constants.RecentViewed.Count == 2);
             Assert.Equal(104, Constants.Favorites[0].model.Id);
             Assert.Equal(new long[] { 105, 104 }, Constants.RecentViewed.Select(v => v.model.Id));
+            // The first page shows the recently viewed section once the saved videos are in.
+            Phone.WaitUntil(() => Phone.Elements(first).OfType<Label>().Any(l => l.Text == MainResource.lblCompleteWatching));
         }
 
         [Fact]

@@ -56,8 +56,7 @@ namespace Evvanix.Mobile.ViewModel
 
         public bool ViewRecentSection
         {
-            // Computed on read and not raised on change, so bindings see its value only when first
-            // read.
+            // Computed on read, and raised whenever the recent list changes.
             get { return Constants.RecentViewed.Count > 0; }
         }
 
@@ -70,6 +69,7 @@ namespace Evvanix.Mobile.ViewModel
             // Shares the global recent list instance, so changes made elsewhere appear here
             // directly.
             LastSeenVideos = Constants.RecentViewed;
+            Constants.RecentViewed.CollectionChanged += (sender, e) => OnPropertyChanged(nameof(ViewRecentSection));
             TopReaders = new ObservableCollection<ReaderViewModel>();
 
             // The continuations run on pool threads; they set the live stream there and fill the
